@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using System.Text;
 using System.Windows;
-using CmImageService.CmImageModel;
+using static CmImageService.CmImageModel;
 using Point = System.Windows.Point;
 
 namespace CmImageService

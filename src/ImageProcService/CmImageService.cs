@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Runtime.InteropServices;
 using CmImageService;
-using CmImageService.CmImageModel;
+using static CmImageService.CmImageModel;
 using CmImageService.Enum;
 
 namespace ImageProcService

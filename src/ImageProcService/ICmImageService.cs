@@ -11,9 +11,12 @@ namespace ImageProcService
     /// </summary>
     public interface ICmImageService
     {
-        /// <summary>
+        /// <summary> 图像切割处理
         /// isSingleCut asks for one detected rectangle; otherwise all detected rectangles are cut.
         /// </summary>
+        /// <param name="src">输入图像数据指针，图像为平面图像</param>
+        /// <param name="cutImage">输出图像信息的指针</param>
+        /// <param name="isSingleCut">是否为单页切割</param>
         void ImageCutting(IntPtr src, out List<IntPtr> cutImage, bool isSingleCut);
 
         /// <summary>
@@ -36,13 +39,25 @@ namespace ImageProcService
 
         bool ReleaseImage(IntPtr img);
 
+        /// <summary>
+        /// 图像去孔洞处理
+        /// </summary>
         bool PunchHoldRemoval(IntPtr img);
 
+        /// <summary>
+        /// 图像修复边缘
+        /// </summary>
         bool FixEdge(IntPtr img);
 
-        IntPtr SetWatermark(IntPtr img,string content, string font, int fontSize, Color color, WaterMarkOpacityEnum transparent, WaterMarkPositionEnum layout);
+        /// <summary>
+        /// The optional arguments take effect only when left out; a default Color is Color.Empty.
+        /// </summary>
+        IntPtr SetWatermark(IntPtr img,string content, string font, int fontSize = 72,
+            Color color = new Color(), WaterMarkOpacityEnum transparent = WaterMarkOpacityEnum.Translucent,
+            WaterMarkPositionEnum layout = WaterMarkPositionEnum.LeftTop);
 
         /// <summary>
+        /// 特定比例裁切图像
         /// Both percents are fractions of the width; the left piece ends at percentleft and the
         /// right piece starts at percentright.
         /// </summary>
@@ -51,6 +66,8 @@ namespace ImageProcService
         /// <summary>
         /// isLeft says whether img is the left or the right page; the other page slot is passed as
         /// empty.
+        /// isleft picks which page of the spread the curve correction is fitted for; the result is
+        /// a new image.
         /// </summary>
         IntPtr BookAdjust(IntPtr img, bool isLeft, bool isShortArm,bool isRemoveFinger);
 

@@ -54,7 +54,11 @@ namespace CmImageService
                 PunchHoleRemoval(effectPic);
                 SetMosaic(effectPic);
                 var waterMarkPic = SetWaterMark(effectPic);
-                ReleaseImage(cutPic);
+                // CutMode.None hands back the source itself, which is released once, below.
+                if (cutPic != ProcessingSrcIntPtr)
+                {
+                    ReleaseImage(cutPic);
+                }
                 // SetWaterMark returns its input unchanged when no watermark is set; releasing
                 // effectPic in that case would free the image being returned.
                 if (waterMarkPic != effectPic)

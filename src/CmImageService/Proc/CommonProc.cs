@@ -35,8 +35,8 @@ namespace CmImageService.Proc
                     CmImageService.CroppingMulti(ProcessingSrcIntPtr, out outImage, _procParameter.CutImageParameter.ManualCutPoints);
                     break;
                 case CutMode.None:
-                    // The source pointer itself is returned, not a copy, so the caller must not
-                    // release it both as the source and as an output.
+                    // The source pointer itself is returned, not a copy; Process releases it once,
+                    // as the source.
                     outImage.Add(ProcessingSrcIntPtr);
                     break;
                 default:

@@ -1,0 +1,272 @@
+// A plain stand-in for the native imaging engine, on OpenCV: only the mcv* exports that
+// CmImageSDKHelper calls, with its delegates' parameter lists (cdecl; a C# bool is a 4-byte int).
+// - mcvInit is the licence check: it refuses every key.
+// - An image is an MImage (CmImageModel.cs), 8 bits a channel, BGR for 3 channels; every image a
+//   function returns is new and is freed once with mcvReleaseImage1.
+// - mcvRotateImage turns a positive angle counter-clockwise.
+// - mcvWaterMark2 draws with OpenCV's Hershey font whatever family name it is given.
+// - mcvBookStretch_Getlandamarks takes isShortArm and ignores it.
+#include <opencv2/imgcodecs.hpp>
+#include <opencv2/imgproc.hpp>
+#include <algorithm>
+#include <cmath>
+#include <cstdio>
+#include <cstring>
+#include <string>
+#include <vector>
+
+using namespace cv;
+
+extern "C" {
+struct MImage { int Width, Height, Channel, WidthStep; unsigned char *Data; int dataIndex, xDPI, yDPI; };
+struct MPoint { int X, Y; };
+struct MRect { int Left, Top, Right, Bottom; };
+struct MRectR { MPoint Points[4]; float Angle; };
+struct MBookInfo { MPoint Top[5000], Bottom[5000], ControlTop[30], ControlBottom[30]; int TopCount, TopControlCount, BottomCount, BottomControlCount; };
+}
+
+#define EXPORT extern "C" __attribute__((visibility("default")))
+
+template <class R, class F> static R safe(R fallback, F body)
+{
+    try { return body(); } catch (const cv::Exception &) { return fallback; }
+}
+
+static Mat view(MImage *img) { return Mat(img->Height, img->Width, CV_8UC(img->Channel), img->Data, img->WidthStep); }
+
+static MImage *wrap(Mat m)
+{
+    if (m.empty()) return nullptr;
+    if (m.channels() == 4) cvtColor(m, m, COLOR_BGRA2BGR);
+    auto img = new MImage();
+    img->Width = m.cols;
+    img->Height = m.rows;
+    img->Channel = m.channels();
+    img->WidthStep = m.cols * m.channels();
+    img->Data = new unsigned char[(size_t)img->WidthStep * m.rows];
+    m.copyTo(view(img));
+    return img;
+}
+
+static Mat bgr(const Mat &m) { Mat o; if (m.channels() == 3) o = m.clone(); else cvtColor(m, o, COLOR_GRAY2BGR); return o; }
+static Mat grey(const Mat &m) { Mat o; if (m.channels() == 1) o = m.clone(); else cvtColor(m, o, COLOR_BGR2GRAY); return o; }
+static Scalar colour(const Mat &m, int r, int g, int b) { return m.channels() == 1 ? Scalar((r + g + b) / 3) : Scalar(b, g, r); }
+static Rect clip(const Mat &m, int l, int t, int r, int b) { return Rect(Point(l, t), Point(r, b)) & Rect(0, 0, m.cols, m.rows); }
+
+// Runs fn on a 3-channel copy of the region and writes the result back in the region's own format.
+template <class F> static void onBgr(Mat region, F fn)
+{
+    Mat c = bgr(region);
+    fn(c);
+    (region.channels() == 1 ? grey(c) : c).copyTo(region);
+}
+
+// Puts four corners in order by position: top-left, top-right, bottom-right, bottom-left.
+static void order(Point2f p[4])
+{
+    Point2f c = (p[0] + p[1] + p[2] + p[3]) * 0.25f;
+    std::sort(p, p + 4, [&](Point2f a, Point2f b) { return std::atan2(a.y - c.y, a.x - c.x) < std::atan2(b.y - c.y, b.x - c.x); });
+    std::rotate(p, std::min_element(p, p + 4, [](Point2f a, Point2f b) { return a.x + a.y < b.x + b.y; }), p + 4);
+}
+
+// The quadrilateral's content as an upright image of its size; empty when it has no area.
+static Mat warpQuad(const Mat &src, const MPoint *pts)
+{
+    Point2f p[4];
+    for (int i = 0; i < 4; i++)
+        p[i] = Point2f((float)std::min(std::max(pts[i].X, 0), src.cols), (float)std::min(std::max(pts[i].Y, 0), src.rows));
+    order(p);
+    int w = (int)std::lround(std::max(norm(p[1] - p[0]), norm(p[2] - p[3])));
+    int h = (int)std::lround(std::max(norm(p[3] - p[0]), norm(p[2] - p[1])));
+    if (contourArea(std::vector<Point2f>(p, p + 4)) < 1 || w < 1 || h < 1) return Mat();
+    Point2f d[4] = {{0, 0}, {(float)w, 0}, {(float)w, (float)h}, {0, (float)h}};
+    Mat out;
+    warpPerspective(src, out, getPerspectiveTransform(p, d), Size(w, h), INTER_LINEAR, BORDER_REPLICATE);
+    return out;
+}
+
+// Pixels that stand out from the background colour seen along the image's border.
+static Mat foreground(const Mat &src)
+{
+    Mat c = bgr(src), mask;
+    std::vector<Vec3b> border;
+    for (int x = 0; x < c.cols; x++) { border.push_back(c.at<Vec3b>(0, x)); border.push_back(c.at<Vec3b>(c.rows - 1, x)); }
+    for (int y = 0; y < c.rows; y++) { border.push_back(c.at<Vec3b>(y, 0)); border.push_back(c.at<Vec3b>(y, c.cols - 1)); }
+    Scalar bg;
+    for (int k = 0; k < 3; k++) {
+        std::vector<uchar> v;
+        for (auto &b : border) v.push_back(b[k]);
+        std::nth_element(v.begin(), v.begin() + v.size() / 2, v.end());
+        bg[k] = v[v.size() / 2];
+    }
+    absdiff(c, bg, c);
+    std::vector<Mat> ch;
+    split(c, ch);
+    max(max(ch[0], ch[1]), ch[2], mask);
+    threshold(mask, mask, 40, 255, THRESH_BINARY);
+    morphologyEx(mask, mask, MORPH_OPEN, getStructuringElement(MORPH_RECT, Size(3, 3)));
+    morphologyEx(mask, mask, MORPH_CLOSE, getStructuringElement(MORPH_RECT, Size(5, 5)));
+    return mask;
+}
+
+// The separate regions above a small minimum size, top to bottom, then left to right.
+static std::vector<std::vector<Point>> regions(const Mat &src)
+{
+    std::vector<std::vector<Point>> found, kept;
+    findContours(foreground(src), found, RETR_EXTERNAL, CHAIN_APPROX_SIMPLE);
+    double minArea = std::max(64.0, src.total() / 500.0);
+    for (auto &c : found)
+        if (contourArea(c) >= minArea) kept.push_back(c);
+    std::sort(kept.begin(), kept.end(), [](const std::vector<Point> &a, const std::vector<Point> &b) {
+        Rect ra = boundingRect(a), rb = boundingRect(b);
+        return ra.y + ra.height <= rb.y ? true : rb.y + rb.height <= ra.y ? false : ra.x < rb.x;
+    });
+    return kept;
+}
+
+// The region's four corners on pixel edges (a minAreaRect runs through pixel centres), in order.
+static void corners(const std::vector<Point> &region, MPoint out[4], float *angle)
+{
+    RotatedRect r = minAreaRect(region);
+    r.size += Size2f(1, 1);
+    Point2f p[4];
+    r.points(p);
+    order(p);
+    for (int i = 0; i < 4; i++) out[i] = {(int)std::floor(p[i].x + 0.5f), (int)std::floor(p[i].y + 0.5f)};
+    if (angle) *angle = r.angle;
+}
+
+// Lighting evened out: each channel divided by its own blurred background, so paper turns white.
+static void flatten(Mat m)
+{
+    std::vector<Mat> ch;
+    split(m, ch);
+    int k = std::max(15, std::min(m.cols, m.rows) / 8) | 1;
+    for (auto &c : ch) {
+        Mat bg;
+        dilate(c, bg, getStructuringElement(MORPH_RECT, Size(k, k)));
+        GaussianBlur(bg, bg, Size(k, k), 0);
+        divide(c, bg, c, 255);
+    }
+    merge(ch, m);
+}
+
+EXPORT int mcvInit(const char *key)
+{
+    return 0;
+}
+
+EXPORT MImage *mcvLoadImage(const char *path)
+{
+    return safe<MImage *>(nullptr, [&] { return path ? wrap(imread(path, IMREAD_COLOR)) : nullptr; });
+}
+
+EXPORT int mcvSaveImage(const char *path, MImage *image, int x, int y, int jpgQuanlity, int bBW)
+{
+    return safe(0, [&] {
+        if (!path || !image) return 0;
+        Mat m = view(image);
+        if (bBW) threshold(grey(m), m, 0, 255, THRESH_BINARY | THRESH_OTSU);
+        std::string ext = std::strrchr(path, '.') ? std::strrchr(path, '.') : "";
+        std::transform(ext.begin(), ext.end(), ext.begin(), ::tolower);
+        std::vector<int> params = {IMWRITE_JPEG_QUALITY, jpgQuanlity};
+        if (x > 0 && y > 0) params.insert(params.end(), {IMWRITE_TIFF_RESUNIT, 2, IMWRITE_TIFF_XDPI, x, IMWRITE_TIFF_YDPI, y});
+        std::vector<uchar> buf;
+        if (!imencode(ext, m, buf, params)) return 0;
+        if (x > 0 && y > 0 && buf.size() > 54 && !std::memcmp(&buf[6], "JFIF", 4)) {
+            uchar density[] = {1, (uchar)(x >> 8), (uchar)x, (uchar)(y >> 8), (uchar)y};
+            std::memcpy(&buf[13], density, 5);
+        }
+        if (x > 0 && y > 0 && buf.size() > 54 && buf[0] == 'B' && buf[1] == 'M') {
+            int perMetre[] = {(int)std::lround(x / 0.0254), (int)std::lround(y / 0.0254)};
+            std::memcpy(&buf[38], perMetre, 8);
+        }
+        FILE *f = std::fopen(path, "wb");
+        if (!f) return 0;
+        bool written = std::fwrite(buf.data(), 1, buf.size(), f) == buf.size();
+        return (std::fclose(f) == 0 && written) ? 1 : 0;
+    });
+}
+
+EXPORT void mcvReleaseImage1(MImage *image)
+{
+    if (!image) return;
+    delete[] image->Data;
+    delete image;
+}
+
+EXPORT MImage *mcvClone(MImage *image)
+{
+    return image ? wrap(view(image)) : nullptr;
+}
+
+EXPORT MImage *mcvResize(MImage *image, int width, int height, float radio, int type)
+{
+    return safe<MImage *>(nullptr, [&] {
+        Mat out;
+        if (radio != 0) resize(view(image), out, Size(), radio, radio, INTER_AREA);
+        else resize(view(image), out, Size(width, height), 0, 0, INTER_AREA);
+        return wrap(type > 0 ? bgr(out) : grey(out));
+    });
+}
+
+EXPORT MImage *mcvRotateImage(MImage *image, float angle)
+{
+    return safe<MImage *>(nullptr, [&] {
+        Mat src = view(image), out;
+        Point2f c((src.cols - 1) / 2.0f, (src.rows - 1) / 2.0f);
+        Mat turn = getRotationMatrix2D(c, angle, 1.0);
+        double a = angle * CV_PI / 180, cs = std::fabs(std::cos(a)), sn = std::fabs(std::sin(a));
+        int w = (int)std::lround(src.cols * cs + src.rows * sn), h = (int)std::lround(src.cols * sn + src.rows * cs);
+        turn.at<double>(0, 2) += (w - 1) / 2.0 - c.x;
+        turn.at<double>(1, 2) += (h - 1) / 2.0 - c.y;
+        warpAffine(src, out, turn, Size(w, h), INTER_LINEAR, BORDER_REPLICATE);
+        return wrap(out);
+    });
+}
+
+EXPORT MImage *mcvCutR2(MImage *image, MRectR *rect)
+{
+    return safe<MImage *>(nullptr, [&] { return wrap(warpQuad(view(image), rect->Points)); });
+}
+
+EXPORT MImage *mcvKeystoneCorrection(MImage *image, MPoint *points)
+{
+    return safe<MImage *>(nullptr, [&] { return wrap(warpQuad(view(image), points)); });
+}
+
+EXPORT int mcvDetectRect(MImage *image, float *angle, MPoint *points, MRectR *rect)
+{
+    return safe(0, [&] {
+        auto found = regions(view(image));
+        *angle = 0;
+        std::memset(points, 0, 4 * sizeof(MPoint));
+        if (found.empty()) return 0;
+        auto largest = std::max_element(found.begin(), found.end(), [](const std::vector<Point> &a, const std::vector<Point> &b) {
+            return contourArea(a) < contourArea(b);
+        });
+        corners(*largest, points, angle);
+        if (rect) { std::memcpy(rect->Points, points, 4 * sizeof(MPoint)); rect->Angle = *angle; }
+        return 1;
+    });
+}
+
+EXPORT int mcvDetectRectMulti2(MImage *image, char *sb, MRectR *rect)
+{
+    return safe(-1, [&] {
+        const size_t capacity = 1024;
+        std::string text;
+        int count = 0;
+        for (auto &region : regions(view(image))) {
+            MPoint p[4];
+            corners(region, p, nullptr);
+            char item[128];
+            std::snprintf(item, sizeof item, "%s%d,%d,%d,%d,%d,%d,%d,%d", count ? "," : "", p[0].X, p[0].Y, p[1].X, p[1].Y, p[2].X, p[2].Y, p[3].X, p[3].Y);
+            if (text.size() + std::strlen(item) >= capacity) break;
+            text += item;
+            count++;
+        }
+        std::memcpy(sb, text.c_str(), text.size() + 1);
+        return count;
+    });
+}

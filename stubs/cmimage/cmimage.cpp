@@ -5,6 +5,7 @@
 //   function returns is new and is freed once with mcvReleaseImage1.
 // - mcvRotateImage turns a positive angle counter-clockwise.
 // - mcvWaterMark2 draws with OpenCV's Hershey font whatever family name it is given.
+// - mcvFillBorder and mcvPunchHold fill with the colour given; mappingScope is not used.
 // - mcvBookStretch_Getlandamarks takes isShortArm and ignores it.
 #include <opencv2/imgcodecs.hpp>
 #include <opencv2/imgproc.hpp>
@@ -136,16 +137,16 @@ static void corners(const std::vector<Point> &region, MPoint out[4], float *angl
     if (angle) *angle = r.angle;
 }
 
-// Lighting evened out: each channel divided by its own blurred background, so paper turns white.
+// Lighting evened out: each channel divided by its background (closed over marks smaller than a
+// quarter of the page), so paper turns white.
 static void flatten(Mat m)
 {
     std::vector<Mat> ch;
     split(m, ch);
-    int k = std::max(15, std::min(m.cols, m.rows) / 8) | 1;
+    int k = std::max(15, std::min(m.cols, m.rows) / 4) | 1;
     for (auto &c : ch) {
         Mat bg;
-        dilate(c, bg, getStructuringElement(MORPH_RECT, Size(k, k)));
-        GaussianBlur(bg, bg, Size(k, k), 0);
+        morphologyEx(c, bg, MORPH_CLOSE, getStructuringElement(MORPH_RECT, Size(k, k)));
         divide(c, bg, c, 255);
     }
     merge(ch, m);
@@ -268,5 +269,235 @@ EXPORT int mcvDetectRectMulti2(MImage *image, char *sb, MRectR *rect)
         }
         std::memcpy(sb, text.c_str(), text.size() + 1);
         return count;
+    });
+}
+
+// One of mcvPSEffectEx's effects on a 3-channel region; false for a type it doesn't know.
+static bool effect(Mat &c, int nType)
+{
+    Mat g = grey(c), t;
+    std::vector<Mat> ch;
+    switch (nType) {
+    case 3: // Painterly: smoothed into patches of colour, darkened
+        medianBlur(c, c, 7);
+        c.convertTo(c, -1, 0.8, -10);
+        return true;
+    case 4: // Nostalgia: sepia
+        transform(c, c, Matx33f(0.131f, 0.534f, 0.272f, 0.168f, 0.686f, 0.349f, 0.189f, 0.769f, 0.393f));
+        return true;
+    case 5: // Sketch: colour dodge of the grey image with its blurred negative
+        GaussianBlur(255 - g, t, Size(21, 21), 0);
+        divide(g, 255 - t, g, 256);
+        cvtColor(g, c, COLOR_GRAY2BGR);
+        return true;
+    case 6: { // GlowingEdge: bright edges on black
+        Mat dx, dy;
+        Sobel(g, dx, CV_16S, 1, 0);
+        Sobel(g, dy, CV_16S, 0, 1);
+        convertScaleAbs(dx, dx);
+        convertScaleAbs(dy, dy);
+        add(dx, dy, g);
+        cvtColor(g, c, COLOR_GRAY2BGR);
+        return true;
+    }
+    case 7: // ColdBlue: more blue, less red
+        split(c, ch);
+        ch[0].convertTo(ch[0], -1, 1.15, 30);
+        ch[2].convertTo(ch[2], -1, 0.8, 0);
+        merge(ch, c);
+        return true;
+    case 9: // Blurry
+        GaussianBlur(c, c, Size(15, 15), 0);
+        return true;
+    case 10: // Negative
+        bitwise_not(c, c);
+        return true;
+    default:
+        return false;
+    }
+}
+
+static double percentile(const Mat &ch, double q)
+{
+    std::vector<uchar> v(ch.begin<uchar>(), ch.end<uchar>());
+    std::nth_element(v.begin(), v.begin() + (size_t)(q * (v.size() - 1)), v.end());
+    return v[(size_t)(q * (v.size() - 1))];
+}
+
+EXPORT MImage *mcvGrayStyle(MImage *image)
+{
+    return safe<MImage *>(nullptr, [&] { return wrap(grey(view(image))); });
+}
+
+EXPORT MImage *mcvAdaptiveThreshold2(MImage *image)
+{
+    return safe<MImage *>(nullptr, [&] {
+        Mat out;
+        adaptiveThreshold(grey(view(image)), out, 255, ADAPTIVE_THRESH_GAUSSIAN_C, THRESH_BINARY, 31, 10);
+        return wrap(out);
+    });
+}
+
+EXPORT int mcvPSEffectEx(MImage *image, int nType, MRect rect)
+{
+    return safe(0, [&] {
+        Mat m = view(image), region = m(clip(m, rect.Left, rect.Top, rect.Right, rect.Bottom));
+        bool done = false;
+        if (!region.empty()) onBgr(region, [&](Mat &c) { done = effect(c, nType); });
+        return done ? 1 : 0;
+    });
+}
+
+EXPORT int mcvPSEffectEx2(MImage *image, int nType, MRect *rects, int arrLen)
+{
+    return safe(0, [&] {
+        if (nType != 8) return 0;
+        const int block = 10;
+        Mat m = view(image);
+        for (int i = 0; i < arrLen; i++) {
+            Mat region = m(clip(m, rects[i].Left, rects[i].Top, rects[i].Right, rects[i].Bottom));
+            for (int y = 0; y < region.rows; y += block)
+                for (int x = 0; x < region.cols; x += block) {
+                    Mat cell = region(Rect(x, y, std::min(block, region.cols - x), std::min(block, region.rows - y)));
+                    cell.setTo(mean(cell));
+                }
+        }
+        return 1;
+    });
+}
+
+EXPORT int mcvEnhancement3In1(MImage *image, int type, int prm)
+{
+    return safe(0, [&] {
+        Mat m = view(image);
+        if ((type != 10 && type != 20) || m.channels() != 3) return 0;
+        std::vector<Mat> ch;
+        split(m, ch);
+        Mat from = ch[type == 10 ? 2 : 0];
+        merge(std::vector<Mat>{from, from, from}, m);
+        return 1;
+    });
+}
+
+EXPORT int mcvColorEnhance(MImage *image, int type)
+{
+    return safe(0, [&] {
+        std::vector<Mat> ch;
+        split(view(image), ch);
+        for (auto &c : ch) c.convertTo(c, -1, 255.0 / std::max(1.0, percentile(c, 0.9)));
+        merge(ch, view(image));
+        return 1;
+    });
+}
+
+EXPORT int mcvDocumentEnhance(MImage *image)
+{
+    return safe(0, [&] {
+        Mat m = view(image);
+        flatten(m);
+        m.convertTo(m, -1, 1.2, -51);
+        return 1;
+    });
+}
+
+EXPORT MImage *mcvBillDocumentEnhance(MImage *image)
+{
+    return safe<MImage *>(nullptr, [&] {
+        Mat g = grey(view(image));
+        flatten(g);
+        g.convertTo(g, -1, 1.5, -127.5);
+        return wrap(g);
+    });
+}
+
+EXPORT int mcvBrightBalance(MImage *image, int preprocessType)
+{
+    return safe(0, [&] { flatten(view(image)); return 1; });
+}
+
+EXPORT void mcvColorDropout(MImage *image, int indexOfHue, int scopeRadius)
+{
+    safe(0, [&] {
+        Mat m = view(image), hsv;
+        if (m.channels() != 3) return 0;
+        cvtColor(m, hsv, COLOR_BGR2HSV);
+        Mat mask(m.size(), CV_8U);
+        for (int y = 0; y < m.rows; y++)
+            for (int x = 0; x < m.cols; x++) {
+                Vec3b p = hsv.at<Vec3b>(y, x);
+                int d = ((p[0] * 2 - indexOfHue) % 360 + 360) % 360;
+                mask.at<uchar>(y, x) = p[1] > 60 && p[2] > 60 && std::min(d, 360 - d) <= scopeRadius ? 255 : 0;
+            }
+        m.setTo(Scalar::all(255), mask);
+        return 1;
+    });
+}
+
+EXPORT MImage *mcvBookStretch_Enhance(MImage *image)
+{
+    return safe<MImage *>(nullptr, [&] {
+        Mat out;
+        threshold(grey(view(image)), out, 0, 255, THRESH_BINARY | THRESH_OTSU);
+        return wrap(out);
+    });
+}
+
+EXPORT int mcvFillBorder(MImage *image, int offsetNum, int mappingScope, int isColorFill, int nR, int nG, int nB)
+{
+    return safe(0, [&] {
+        Mat m = view(image);
+        int o = std::min(offsetNum, std::min(m.cols, m.rows) / 2);
+        Scalar c = colour(m, nR, nG, nB);
+        if (o <= 0) return 0;
+        m(Rect(0, 0, m.cols, o)).setTo(c);
+        m(Rect(0, m.rows - o, m.cols, o)).setTo(c);
+        m(Rect(0, 0, o, m.rows)).setTo(c);
+        m(Rect(m.cols - o, 0, o, m.rows)).setTo(c);
+        return 1;
+    });
+}
+
+EXPORT int mcvPunchHold(MImage *image, int isCircularHole, int isColorFill, int nR, int nG, int nB)
+{
+    return safe(0, [&] {
+        Mat m = view(image), dark;
+        threshold(grey(m), dark, 100, 255, THRESH_BINARY_INV);
+        std::vector<std::vector<Point>> found;
+        findContours(dark, found, RETR_EXTERNAL, CHAIN_APPROX_NONE);
+        for (auto &c : found) {
+            Point2f centre;
+            float radius;
+            minEnclosingCircle(c, centre, radius);
+            double perimeter = arcLength(c, true), roundness = perimeter > 0 ? 4 * CV_PI * contourArea(c) / (perimeter * perimeter) : 0;
+            bool nearEdge = centre.x < 0.15 * m.cols || centre.x > 0.85 * m.cols || centre.y < 0.15 * m.rows || centre.y > 0.85 * m.rows;
+            if (nearEdge && radius >= 3 && radius <= std::min(m.cols, m.rows) / 8.0 && (!isCircularHole || roundness > 0.7))
+                circle(m, centre, (int)std::ceil(radius) + 2, colour(m, nR, nG, nB), FILLED);
+        }
+        return 1;
+    });
+}
+
+EXPORT MImage *mcvWaterMark2(MImage *src, const char *content, const char *font, int fontSize, int colorR, int colorG, int colorB, float transparent, int layout)
+{
+    return safe<MImage *>(nullptr, [&] {
+        Mat out = view(src).clone();
+        std::string text = content ? content : "";
+        if (text.empty() || fontSize <= 0) return wrap(out);
+        int face = FONT_HERSHEY_SIMPLEX, base = 0, thickness = std::max(1, fontSize / 10), margin = std::max(4, fontSize / 4);
+        double scale = fontSize / (double)getTextSize(text, face, 1.0, 1, &base).height;
+        Size size = getTextSize(text, face, scale, thickness, &base);
+        Point origin((out.cols - size.width) / 2, (out.rows + size.height) / 2);
+        if (layout == 0) origin = Point(margin, margin + size.height);
+        if (layout == 3) origin = Point(out.cols - margin - size.width, out.rows - margin - base);
+        Mat mask = Mat::zeros(out.size(), CV_8U), alpha, front, back;
+        putText(mask, text, origin, face, scale, Scalar(255), thickness, LINE_AA);
+        if (layout == 2) warpAffine(mask, mask, getRotationMatrix2D(Point2f(out.cols / 2.0f, out.rows / 2.0f), 45, 1.0), mask.size());
+        mask.convertTo(alpha, CV_32F, transparent / 255.0 / 255.0);
+        if (out.channels() == 3) cvtColor(alpha, alpha, COLOR_GRAY2BGR);
+        Mat(out.size(), out.type(), colour(out, colorR, colorG, colorB)).convertTo(front, CV_32F);
+        out.convertTo(back, CV_32F);
+        Mat blended = back.mul(Scalar::all(1.0) - alpha) + front.mul(alpha);
+        blended.convertTo(out, CV_8U);
+        return wrap(out);
     });
 }

@@ -359,12 +359,8 @@ namespace ImageProcService
                 var cutRectPtr = CmImageHelper.ConvertMRectR2IntPtr(cutRect);
                 result = CmImageSDKHelper.mcvCutR2(corrected, cutRectPtr);
 
+                // img (leftImg or rightImg) belongs to the caller, which releases it.
                 CmImageSDKHelper.mcvReleaseImage(corrected);
-                // One of leftImg and rightImg is always IntPtr.Zero and the other is img, so img
-                // is released twice on this path. The landmark path releases nothing.
-                CmImageSDKHelper.mcvReleaseImage(leftImg);
-                CmImageSDKHelper.mcvReleaseImage(rightImg);
-                CmImageSDKHelper.mcvReleaseImage(img);
             }
 
             return result;

@@ -501,3 +501,90 @@ EXPORT MImage *mcvWaterMark2(MImage *src, const char *content, const char *font,
         return wrap(out);
     });
 }
+
+// The top and bottom edges of the page that stands out from the background, column by column.
+static void landmarks(const Mat &page, MBookInfo *info)
+{
+    info->TopCount = info->BottomCount = info->TopControlCount = info->BottomControlCount = 0;
+    auto found = regions(page);
+    if (found.empty()) return;
+    Mat mask = Mat::zeros(page.size(), CV_8U);
+    auto largest = std::max_element(found.begin(), found.end(), [](const std::vector<Point> &a, const std::vector<Point> &b) {
+        return contourArea(a) < contourArea(b);
+    });
+    drawContours(mask, found, (int)(largest - found.begin()), Scalar(255), FILLED);
+    std::vector<Vec3i> columns;
+    for (int x = 0; x < mask.cols; x++) {
+        int top = -1, bottom = -1;
+        for (int y = 0; y < mask.rows; y++)
+            if (mask.at<uchar>(y, x)) { if (top < 0) top = y; bottom = y; }
+        if (top >= 0) columns.push_back(Vec3i(x, top, bottom));
+    }
+    int n = (int)std::min<size_t>(columns.size(), 5000);
+    for (int i = 0; i < n; i++) {
+        Vec3i c = columns[(size_t)i * columns.size() / n];
+        info->Top[i] = {c[0], c[1]};
+        info->Bottom[i] = {c[0], c[2]};
+    }
+    info->TopCount = info->BottomCount = n;
+}
+
+// An edge's row at column x, linear between its landmarks.
+static float edgeAt(const MPoint *p, int n, float x)
+{
+    int i = (int)(std::lower_bound(p, p + n, x, [](const MPoint &a, float v) { return a.X < v; }) - p);
+    if (i == 0) return (float)p[0].Y;
+    if (i == n) return (float)p[n - 1].Y;
+    return p[i - 1].Y + (p[i].Y - p[i - 1].Y) * (x - p[i - 1].X) / (float)(p[i].X - p[i - 1].X);
+}
+
+static const MBookInfo *withCounts(const MBookInfo *a, const MBookInfo *b)
+{
+    if (a && a->TopCount > 0 && a->BottomCount > 0) return a;
+    return b && b->TopCount > 0 && b->BottomCount > 0 ? b : nullptr;
+}
+
+// Skin-coloured areas in the band along the page's outer edge painted in the page's colour.
+static void removeFinger(Mat page, bool isLeft)
+{
+    if (page.channels() != 3) return;
+    Mat ycrcb, skin, band = Mat::zeros(page.size(), CV_8U);
+    cvtColor(page, ycrcb, COLOR_BGR2YCrCb);
+    inRange(ycrcb, Scalar(60, 135, 85), Scalar(255, 180, 135), skin);
+    int w = std::max(1, page.cols / 5);
+    band(Rect(isLeft ? 0 : page.cols - w, 0, w, page.rows)).setTo(255);
+    skin &= band;
+    dilate(skin, skin, getStructuringElement(MORPH_ELLIPSE, Size(5, 5)));
+    page.setTo(mean(page, ~skin), skin);
+}
+
+EXPORT void mcvBookStretch_Getlandamarks(MImage *src_left, MImage *src_right, MBookInfo *left, MBookInfo *right, int isShortArm)
+{
+    safe(0, [&] {
+        if (src_left && left) landmarks(view(src_left), left);
+        if (src_right && right) landmarks(view(src_right), right);
+        return 0;
+    });
+}
+
+EXPORT MImage *mcvBookStretch_landamarksStretch(MImage *src_left, MImage *src_right, MBookInfo *left_old, MBookInfo *left, MBookInfo *right_old, MBookInfo *right, int type)
+{
+    return safe<MImage *>(nullptr, [&] {
+        bool isLeft = src_left != nullptr;
+        const MBookInfo *info = isLeft ? withCounts(left_old, left) : withCounts(right_old, right);
+        if (!info || !(isLeft ? src_left : src_right)) return (MImage *)nullptr;
+        int n = std::min(info->TopCount, info->BottomCount), x0 = info->Top[0].X, width = info->Top[n - 1].X - x0 + 1, height = 1;
+        for (int i = 0; i < n; i++) height = std::max(height, info->Bottom[i].Y - info->Top[i].Y + 1);
+        Mat mapX(height, width, CV_32F), mapY(height, width, CV_32F), out;
+        for (int x = 0; x < width; x++) {
+            float top = edgeAt(info->Top, info->TopCount, (float)(x0 + x)), bottom = edgeAt(info->Bottom, info->BottomCount, (float)(x0 + x));
+            for (int y = 0; y < height; y++) {
+                mapX.at<float>(y, x) = (float)(x0 + x);
+                mapY.at<float>(y, x) = height > 1 ? top + (bottom - top) * y / (height - 1) : top;
+            }
+        }
+        remap(view(isLeft ? src_left : src_right), out, mapX, mapY, INTER_LINEAR, BORDER_REPLICATE);
+        if (type) removeFinger(out, isLeft);
+        return wrap(out);
+    });
+}

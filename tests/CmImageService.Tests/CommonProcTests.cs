@@ -18,6 +18,17 @@ namespace CmImageService.Tests
                 .AddImageCutParam(new CutImageParameter { CutMode = mode, ManualCutPoints = points });
 
         [Fact]
+        public void Init_LoadsTheEngine_WhoseLicenceCheckRefusesTheKey()
+        {
+            ImageProcService.ICmImageService service = new ImageProcService.CmImageService();
+
+            Assert.False(service.Init(Pages.Engine, "any key"));
+            var image = service.LoadImage(PageOnDarkBed());
+            Assert.NotEqual(IntPtr.Zero, image);
+            service.ReleaseImage(image);
+        }
+
+        [Fact]
         public void SingleCut_GivesThePageOnly()
         {
             var page = Assert.Single(Pages.Common(Cut(PageOnDarkBed(), CutMode.SingleCut).Build()));
@@ -109,7 +120,7 @@ namespace CmImageService.Tests
         {
             var proc = new CommonProc(new ImageProcParamBuilder().AddRequiredParam(PageOnDarkBed()).Build(), Pages.Engine, "any key");
             proc.Process(out var pages);
-            var path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + extension);
+            var path = Pages.NewPath(extension);
 
             Assert.True(proc.SaveImage(path, pages[0], 300, 300));
             proc.ReleaseImage(pages[0]);

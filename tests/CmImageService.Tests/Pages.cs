@@ -16,9 +16,13 @@ namespace CmImageService.Tests
     {
         internal static readonly string Engine = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "libcmimage.so");
 
+        private static readonly string Folder = Directory.CreateDirectory(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "pictures")).FullName;
+
+        internal static string NewPath(string extension) => Path.Combine(Folder, Guid.NewGuid() + extension);
+
         internal static string Draw(int width, int height, Color background, Action<Graphics> draw)
         {
-            var path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".png");
+            var path = NewPath(".png");
             using (var bitmap = new Bitmap(width, height, PixelFormat.Format24bppRgb))
             {
                 using (var g = Graphics.FromImage(bitmap))
@@ -49,7 +53,7 @@ namespace CmImageService.Tests
 
         internal static Bitmap Read(AbstractImageProcess proc, IntPtr page)
         {
-            var path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".png");
+            var path = NewPath(".png");
             if (!proc.SaveImage(path, page, 300, 300))
             {
                 throw new IOException("SaveImage failed");

@@ -110,7 +110,7 @@ static Mat foreground(const Mat &src)
     return mask;
 }
 
-// The separate regions above a small minimum size, top to bottom, then left to right.
+// The separate regions above a small minimum size, by their top, then their left.
 static std::vector<std::vector<Point>> regions(const Mat &src)
 {
     std::vector<std::vector<Point>> found, kept;
@@ -120,9 +120,16 @@ static std::vector<std::vector<Point>> regions(const Mat &src)
         if (contourArea(c) >= minArea) kept.push_back(c);
     std::sort(kept.begin(), kept.end(), [](const std::vector<Point> &a, const std::vector<Point> &b) {
         Rect ra = boundingRect(a), rb = boundingRect(b);
-        return ra.y + ra.height <= rb.y ? true : rb.y + rb.height <= ra.y ? false : ra.x < rb.x;
+        return std::make_pair(ra.y, ra.x) < std::make_pair(rb.y, rb.x);
     });
     return kept;
+}
+
+static const std::vector<Point> &largest(const std::vector<std::vector<Point>> &found)
+{
+    return *std::max_element(found.begin(), found.end(), [](const std::vector<Point> &a, const std::vector<Point> &b) {
+        return contourArea(a) < contourArea(b);
+    });
 }
 
 // The region's four corners on pixel edges (a minAreaRect runs through pixel centres), in order.
@@ -243,10 +250,7 @@ EXPORT int mcvDetectRect(MImage *image, float *angle, MPoint *points, MRectR *re
         *angle = 0;
         std::memset(points, 0, 4 * sizeof(MPoint));
         if (found.empty()) return 0;
-        auto largest = std::max_element(found.begin(), found.end(), [](const std::vector<Point> &a, const std::vector<Point> &b) {
-            return contourArea(a) < contourArea(b);
-        });
-        corners(*largest, points, angle);
+        corners(largest(found), points, angle);
         if (rect) { std::memcpy(rect->Points, points, 4 * sizeof(MPoint)); rect->Angle = *angle; }
         return 1;
     });
@@ -509,10 +513,7 @@ static void landmarks(const Mat &page, MBookInfo *info)
     auto found = regions(page);
     if (found.empty()) return;
     Mat mask = Mat::zeros(page.size(), CV_8U);
-    auto largest = std::max_element(found.begin(), found.end(), [](const std::vector<Point> &a, const std::vector<Point> &b) {
-        return contourArea(a) < contourArea(b);
-    });
-    drawContours(mask, found, (int)(largest - found.begin()), Scalar(255), FILLED);
+    drawContours(mask, std::vector<std::vector<Point>>{largest(found)}, 0, Scalar(255), FILLED);
     std::vector<Vec3i> columns;
     for (int x = 0; x < mask.cols; x++) {
         int top = -1, bottom = -1;

@@ -177,15 +177,16 @@ EXPORT int mcvSaveImage(const char *path, MImage *image, int x, int y, int jpgQu
         if (bBW) threshold(grey(m), m, 0, 255, THRESH_BINARY | THRESH_OTSU);
         std::string ext = std::strrchr(path, '.') ? std::strrchr(path, '.') : "";
         std::transform(ext.begin(), ext.end(), ext.begin(), ::tolower);
+        bool dpi = x > 0 && y > 0;
         std::vector<int> params = {IMWRITE_JPEG_QUALITY, jpgQuanlity};
-        if (x > 0 && y > 0) params.insert(params.end(), {IMWRITE_TIFF_RESUNIT, 2, IMWRITE_TIFF_XDPI, x, IMWRITE_TIFF_YDPI, y});
+        if (dpi) params.insert(params.end(), {IMWRITE_TIFF_RESUNIT, 2, IMWRITE_TIFF_XDPI, x, IMWRITE_TIFF_YDPI, y});
         std::vector<uchar> buf;
         if (!imencode(ext, m, buf, params)) return 0;
-        if (x > 0 && y > 0 && buf.size() > 54 && !std::memcmp(&buf[6], "JFIF", 4)) {
+        if (dpi && buf.size() > 54 && !std::memcmp(&buf[6], "JFIF", 4)) {
             uchar density[] = {1, (uchar)(x >> 8), (uchar)x, (uchar)(y >> 8), (uchar)y};
             std::memcpy(&buf[13], density, 5);
         }
-        if (x > 0 && y > 0 && buf.size() > 54 && buf[0] == 'B' && buf[1] == 'M') {
+        if (dpi && buf.size() > 54 && buf[0] == 'B' && buf[1] == 'M') {
             int perMetre[] = {(int)std::lround(x / 0.0254), (int)std::lround(y / 0.0254)};
             std::memcpy(&buf[38], perMetre, 8);
         }
@@ -572,8 +573,9 @@ EXPORT MImage *mcvBookStretch_landamarksStretch(MImage *src_left, MImage *src_ri
 {
     return safe<MImage *>(nullptr, [&] {
         bool isLeft = src_left != nullptr;
+        MImage *page = isLeft ? src_left : src_right;
         const MBookInfo *info = isLeft ? withCounts(left_old, left) : withCounts(right_old, right);
-        if (!info || !(isLeft ? src_left : src_right)) return (MImage *)nullptr;
+        if (!info || !page) return (MImage *)nullptr;
         int n = std::min(info->TopCount, info->BottomCount), x0 = info->Top[0].X, width = info->Top[n - 1].X - x0 + 1, height = 1;
         for (int i = 0; i < n; i++) height = std::max(height, info->Bottom[i].Y - info->Top[i].Y + 1);
         Mat mapX(height, width, CV_32F), mapY(height, width, CV_32F), out;
@@ -584,7 +586,7 @@ EXPORT MImage *mcvBookStretch_landamarksStretch(MImage *src_left, MImage *src_ri
                 mapY.at<float>(y, x) = height > 1 ? top + (bottom - top) * y / (height - 1) : top;
             }
         }
-        remap(view(isLeft ? src_left : src_right), out, mapX, mapY, INTER_LINEAR, BORDER_REPLICATE);
+        remap(view(page), out, mapX, mapY, INTER_LINEAR, BORDER_REPLICATE);
         if (type) removeFinger(out, isLeft);
         return wrap(out);
     });

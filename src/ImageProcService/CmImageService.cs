@@ -336,6 +336,8 @@ namespace ImageProcService
 
                 pageRect.Points = CmImageHelper.ConvertInts2MPoints(left, top, right, top, right, bottom, left, bottom);
                 var corrected = CmImageSDKHelper.mcvKeystoneCorrection(img, pageRect.Points);
+                // corrected holds that page alone, so the fixed rectangle now spans all of it.
+                pageRect.Points = CmImageHelper.ConvertInts2MPoints(0, top, right - left, top, right - left, bottom, 0, bottom);
                 var detected = CmImageHelper.DetectRectByIntPtr(corrected, true);
                 MRectR cutRect;
                 if (detected.Count > 0)

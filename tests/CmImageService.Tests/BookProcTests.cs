@@ -79,7 +79,7 @@ namespace CmImageService.Tests
             var pages = Pages.Book(Book(src, CutMode.CurveCut, new BookImageParameter()).Build());
 
             Assert.Equal(2, pages.Count);
-            Assert.All(pages, p => Assert.Equal(400, p.Height));
+            Assert.All(pages, p => Assert.Equal(new Size(250, 400), p.Size));
         }
 
         [Fact]

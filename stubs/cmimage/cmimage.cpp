@@ -475,7 +475,12 @@ EXPORT int mcvPunchHold(MImage *image, int isCircularHole, int isColorFill, int 
             minEnclosingCircle(c, centre, radius);
             double perimeter = arcLength(c, true), roundness = perimeter > 0 ? 4 * CV_PI * contourArea(c) / (perimeter * perimeter) : 0;
             bool nearEdge = centre.x < 0.15 * m.cols || centre.x > 0.85 * m.cols || centre.y < 0.15 * m.rows || centre.y > 0.85 * m.rows;
-            if (nearEdge && radius >= 3 && radius <= std::min(m.cols, m.rows) / 8.0 && (!isCircularHole || roundness > 0.7))
+            // A hole is solid; the ring of a letter such as "o" encloses paper.
+            Rect box = boundingRect(c);
+            Mat inside = Mat::zeros(box.size(), CV_8U);
+            drawContours(inside, std::vector<std::vector<Point>>{c}, 0, 255, FILLED, LINE_8, noArray(), INT_MAX, -box.tl());
+            bool solid = mean(dark(box), inside)[0] > 0.8 * 255;
+            if (nearEdge && solid && radius >= 3 && radius <= std::min(m.cols, m.rows) / 8.0 && (!isCircularHole || roundness > 0.7))
                 circle(m, centre, (int)std::ceil(radius) + 2, colour(m, nR, nG, nB), FILLED);
         }
         return 1;

@@ -74,13 +74,19 @@ namespace CmImageService.Tests
         [Fact]
         public void PunchHoleRemoval_WhitensARoundHoleNearTheEdge()
         {
-            var src = Pages.Draw(300, 400, Color.White, g => g.FillEllipse(Brushes.Black, 15, 185, 24, 24));
+            var src = Pages.Draw(300, 400, Color.White, g =>
+            {
+                g.FillEllipse(Brushes.Black, 15, 185, 24, 24);
+                g.DrawEllipse(new Pen(Color.Black, 3), 15, 285, 24, 24);
+            });
             var param = new ImageProcParamBuilder().AddRequiredParam(src)
                 .AddAdvancedParam(new AdvancedParameter { IsPunchHoleRemoval = true }).Build();
 
             var page = Assert.Single(Pages.Common(param));
 
             Assert.Equal(Color.White.ToArgb(), page.GetPixel(27, 197).ToArgb());
+            Assert.Equal(Color.Black.ToArgb(), page.GetPixel(15, 297).ToArgb());
+            Assert.Equal(Color.Black.ToArgb(), page.GetPixel(27, 285).ToArgb());
         }
 
         [Fact]

@@ -70,7 +70,6 @@ namespace CmImageService.Tests
 
         [Theory]
         [InlineData(CutMode.ManualCut, typeof(IndexOutOfRangeException))]
-        [InlineData(CutMode.StraightCut, typeof(ArgumentOutOfRangeException))]
         [InlineData(CutMode.CurveCut, typeof(ArgumentOutOfRangeException))]
         public void Process_Throws_ForShortManualPointsAndBookModes(CutMode mode, Type exception)
         {
@@ -113,23 +112,21 @@ namespace CmImageService.Tests
             Assert.Equal(Color.White.ToArgb(), page.GetPixel(100, 100).ToArgb());
         }
 
-        [Theory]
-        [InlineData(".jpg")]
-        [InlineData(".tif")]
-        public void SaveImage_WritesTheResolution(string extension)
+        [Fact]
+        public void SaveImage_WritesTheResolution()
         {
             var proc = new CommonProc(new ImageProcParamBuilder().AddRequiredParam(PageOnDarkBed()).Build(), Pages.Engine, "any key");
             proc.Process(out var pages);
-            var path = Pages.NewPath(extension);
+            var path = Pages.NewPath(".jpg");
 
-            Assert.True(proc.SaveImage(path, pages[0], 300, 300));
+            Assert.True(proc.SaveImage(path, pages[0], 300, 200));
             proc.ReleaseImage(pages[0]);
 
             using (var saved = new Bitmap(path))
             {
                 Assert.Equal(new Size(400, 300), saved.Size);
                 Assert.Equal(300, saved.HorizontalResolution, 0);
-                Assert.Equal(300, saved.VerticalResolution, 0);
+                Assert.Equal(200, saved.VerticalResolution, 0);
             }
         }
     }

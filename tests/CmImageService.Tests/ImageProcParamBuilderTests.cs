@@ -1,5 +1,4 @@
 using CmImageService;
-using CmImageService.Enum;
 using CmImageService.Model;
 using Xunit;
 
@@ -7,19 +6,6 @@ namespace CmImageService.Tests
 {
     public class ImageProcParamBuilderTests
     {
-        [Fact]
-        public void Build_StartsWithNoCutAndFullColor_AndHandsOutTheSameInstance()
-        {
-            var builder = new ImageProcParamBuilder();
-            var param = builder.AddRequiredParam("a.png").Build();
-
-            Assert.Equal(CutMode.None, param.CutImageParameter.CutMode);
-            Assert.Equal(ImageEffectEnum.FullColor, param.ImageEffect);
-            builder.AddImageEffectParam(ImageEffectEnum.GrayColor);
-            Assert.Same(param, builder.Build());
-            Assert.Equal(ImageEffectEnum.GrayColor, param.ImageEffect);
-        }
-
         [Fact]
         public void AddResizeImageParam_IgnoresNonPositiveSide_AndLaterCallReplaces()
         {

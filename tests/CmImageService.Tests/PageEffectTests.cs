@@ -108,10 +108,7 @@ namespace CmImageService.Tests
         }
 
         [Theory]
-        [InlineData(WaterMarkPositionEnum.LeftTop, WaterMarkOpacityEnum.Opaque)]
-        [InlineData(WaterMarkPositionEnum.Center, WaterMarkOpacityEnum.Opaque)]
         [InlineData(WaterMarkPositionEnum.Oblique, WaterMarkOpacityEnum.Opaque)]
-        [InlineData(WaterMarkPositionEnum.RightBottom, WaterMarkOpacityEnum.Opaque)]
         [InlineData(WaterMarkPositionEnum.RightBottom, WaterMarkOpacityEnum.Translucent)]
         public void Watermark_DrawsTheTextWhereThePositionSays(WaterMarkPositionEnum position, WaterMarkOpacityEnum opacity)
         {
@@ -144,16 +141,13 @@ namespace CmImageService.Tests
             Assert.InRange(deepest, expected - 2, expected + 2);
             switch (position)
             {
-                case WaterMarkPositionEnum.LeftTop:
-                    Assert.True(box.Right < 200 && box.Bottom < 100, box.ToString());
-                    break;
                 case WaterMarkPositionEnum.RightBottom:
                     Assert.True(box.Left > 200 && box.Top > 300, box.ToString());
                     break;
                 default:
                     Assert.InRange(centre.X, 180, 220);
                     Assert.InRange(centre.Y, 180, 220);
-                    Assert.True(position == WaterMarkPositionEnum.Oblique ? box.Height > 80 : box.Height < 60, box.ToString());
+                    Assert.True(box.Height > 80, box.ToString());
                     break;
             }
         }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Linq;
 using System.Runtime.InteropServices;
 using CmImageService;
 using static CmImageService.CmImageModel;
@@ -28,11 +29,12 @@ namespace ImageProcService
         void ICmImageService.ImageCutting(IntPtr src, out List<IntPtr> cutImage, bool isSingleCut)
         {
             cutImage = new List<IntPtr>();
-            // Rectangles with no Points are skipped, so there can be fewer crops than detections.
+            // Rectangles with no Points, or with every corner at zero (nothing found), are skipped,
+            // so there can be fewer crops than detections, none at all on a blank page.
             var rects = CmImageHelper.DetectRectByIntPtr(src, isSingleCut);
             for (int i = 0; i < rects.Count; i++)
             {
-                if (rects[i].Points == null)
+                if (rects[i].Points == null || rects[i].Points.All(p => p.X == 0 && p.Y == 0))
                 {
                     continue;
                 }

@@ -56,6 +56,17 @@ namespace CmImageService.Tests
         }
 
         [Fact]
+        public void AutoMode_WithNothingToCut_SplitsTheWholePicture()
+        {
+            var src = Pages.Draw(600, 400, Color.Gray, g => { });
+
+            var pages = Pages.Book(Book(src, CutMode.SingleCut, new BookImageParameter()).Build());
+
+            Assert.Equal(2, pages.Count);
+            Assert.All(pages, p => Assert.Equal(new Size(300, 400), p.Size));
+        }
+
+        [Fact]
         public void CurveCut_FlattensEachPageToAStraightTopEdge()
         {
             var pages = Pages.Book(Book(CurvedSpread(false), CutMode.CurveCut, new BookImageParameter()).Build());

@@ -38,6 +38,12 @@ namespace CmImageService.Tests
         }
 
         [Fact]
+        public void SingleCut_WithNothingToCut_GivesNoPage()
+        {
+            Assert.Empty(Pages.Common(Cut(Pages.Draw(400, 300, Color.Gray, g => { }), CutMode.SingleCut).Build()));
+        }
+
+        [Fact]
         public void MultipleCut_GivesEachCard()
         {
             var src = Pages.Draw(500, 400, Color.White, g =>

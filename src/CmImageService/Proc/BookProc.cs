@@ -32,10 +32,10 @@ namespace CmImageService.Proc
                 case CutMode.StraightCut:
 
                     // Only the first auto-cropped region is split below; any further regions are
-                    // released without being used, and an empty result throws on outImage[0].
+                    // released without being used. With no region found, the whole source is split.
                     CmImageService.ImageCutting(ProcessingSrcIntPtr, out outImage, true);//读取图片后自动单图裁切
                     var croppinglist =CmImageService.
-                        CroppingHorizontalByPercent(outImage[0], _procParameter.BookImageParameter.LeftPercent, _procParameter.BookImageParameter.RightPercent);
+                        CroppingHorizontalByPercent(outImage.Count > 0 ? outImage[0] : ProcessingSrcIntPtr, _procParameter.BookImageParameter.LeftPercent, _procParameter.BookImageParameter.RightPercent);
                     // The crop results are released once the split is made, so the later steps
                     // only hold the split halves.
                     foreach (var img in outImage)

@@ -140,6 +140,8 @@ namespace CmImageService
                 }
             }
 
+            Marshal.FreeHGlobal(ptrCutPoint1);
+            Marshal.FreeHGlobal(tempRectR);
             return normalDetectRectList;
         }
 

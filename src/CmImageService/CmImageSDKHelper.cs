@@ -733,8 +733,7 @@ namespace CmImageService
         public static IntPtr mcvWaterMark2(IntPtr src, string content = "Water Mark", string font = "Arial", int fontSize = 72, int colorR = 255, int colorG = 0, int colorB = 0, int transparent = 0, int layout = 0)
         {
             // Both strings are copied into unmanaged ANSI buffers that must outlive the native
-            // call; nothing here frees them with Marshal.FreeHGlobal after the call returns, so
-            // each call allocates two blocks.
+            // call; they are freed once it returns.
             IntPtr _content = Marshal.StringToHGlobalAnsi(content);
             IntPtr _font = Marshal.StringToHGlobalAnsi(font);
 
@@ -750,6 +749,8 @@ namespace CmImageService
             // The private delegate takes the transparency as a float, so the int chosen above is
             // widened to 50.0f or 255.0f here.
             IntPtr result = mcvWaterMark2Private(src, _content, _font, fontSize, colorR, colorG, colorB, iTransparent, layout);
+            Marshal.FreeHGlobal(_content);
+            Marshal.FreeHGlobal(_font);
             return result;
         }
 

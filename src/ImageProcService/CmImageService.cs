@@ -45,6 +45,7 @@ namespace ImageProcService
                 var rectPtr = Marshal.AllocHGlobal(size);
                 Marshal.StructureToPtr(rects[i], rectPtr, true);
                 var cutPic = CmImageSDKHelper.mcvCutR2(src, rectPtr);
+                Marshal.FreeHGlobal(rectPtr);
                 cutImage.Add(cutPic);
             }
         }
@@ -250,6 +251,7 @@ namespace ImageProcService
                 Angle = 0f
             });
             var leftPic = CmImageSDKHelper.mcvCutR2(image, leftRectPtr);
+            Marshal.FreeHGlobal(leftRectPtr);
             result.Add(leftPic);
 
             // The (int) cast truncates, so the split points round down.
@@ -260,6 +262,7 @@ namespace ImageProcService
                 Angle = 0f
             });
             var rightPic = CmImageSDKHelper.mcvCutR2(image, rightRectPtr);
+            Marshal.FreeHGlobal(rightRectPtr);
             result.Add(rightPic);
 
             return result;
@@ -362,11 +365,15 @@ namespace ImageProcService
 
                 var cutRectPtr = CmImageHelper.ConvertMRectR2IntPtr(cutRect);
                 result = CmImageSDKHelper.mcvCutR2(corrected, cutRectPtr);
+                Marshal.FreeHGlobal(cutRectPtr);
 
                 // img (leftImg or rightImg) belongs to the caller, which releases it.
                 CmImageSDKHelper.mcvReleaseImage(corrected);
             }
 
+            Marshal.FreeHGlobal(leftInfoPtr);
+            Marshal.FreeHGlobal(rightInfoPtr);
+            Marshal.FreeHGlobal(emptyInfoPtr);
             return result;
         }
 
@@ -385,6 +392,7 @@ namespace ImageProcService
             // Effect 8 is applied in place only over the rectangle; the trailing 1 is passed as it
             // is.
             var result = CmImageSDKHelper.mcvPSEffectEx2(img, 8, rectPtr, 1);
+            Marshal.FreeHGlobal(rectPtr);
             return result;
         }
     }

@@ -56,17 +56,6 @@ namespace CmImageService.Tests
         }
 
         [Fact]
-        public void AutoMode_WithNothingToCut_SplitsTheWholePicture()
-        {
-            var src = Pages.Draw(600, 400, Color.Gray, g => { });
-
-            var pages = Pages.Book(Book(src, CutMode.SingleCut, new BookImageParameter()).Build());
-
-            Assert.Equal(2, pages.Count);
-            Assert.All(pages, p => Assert.Equal(new Size(300, 400), p.Size));
-        }
-
-        [Fact]
         public void CurveCut_FlattensEachPageToAStraightTopEdge()
         {
             var pages = Pages.Book(Book(CurvedSpread(false), CutMode.CurveCut, new BookImageParameter()).Build());
@@ -82,15 +71,18 @@ namespace CmImageService.Tests
             }
         }
 
-        [Fact]
-        public void CurveCut_WithNoPageToFind_FallsBackToTwoPages()
+        // Auto modes split the whole picture; CurveCut falls back to its fixed page rectangle.
+        [Theory]
+        [InlineData(CutMode.SingleCut, 300)]
+        [InlineData(CutMode.CurveCut, 250)]
+        public void WithNoPageToFind_FallsBackToTwoPages(CutMode mode, int width)
         {
             var src = Pages.Draw(600, 400, Color.Gray, g => { });
 
-            var pages = Pages.Book(Book(src, CutMode.CurveCut, new BookImageParameter()).Build());
+            var pages = Pages.Book(Book(src, mode, new BookImageParameter()).Build());
 
             Assert.Equal(2, pages.Count);
-            Assert.All(pages, p => Assert.Equal(new Size(250, 400), p.Size));
+            Assert.All(pages, p => Assert.Equal(new Size(width, 400), p.Size));
         }
 
         [Fact]

@@ -17,11 +17,10 @@ namespace CmImageService
         #region method
 
         /// <summary>
-        /// The order of the parameter names differs from how callers use them: they pass corners
-        /// clockwise (top-left, top-right, bottom-right, bottom-left), and the array keeps that
-        /// call order.
+        /// Corners come clockwise (top-left, top-right, bottom-right, bottom-left), and the array
+        /// keeps that order.
         /// </summary>
-        internal static MPoint[] ConvertInts2MPoints(int lefttopX, int lefttopY, int righttopX, int righttopY, int leftbottomX, int leftbottomY, int rightbottomX, int rightbottomY)
+        internal static MPoint[] ConvertInts2MPoints(int lefttopX, int lefttopY, int righttopX, int righttopY, int rightbottomX, int rightbottomY, int leftbottomX, int leftbottomY)
         {
             MPoint[] poArray = new MPoint[4];
             poArray[0] = new MPoint()
@@ -36,13 +35,13 @@ namespace CmImageService
             };
             poArray[2] = new MPoint()
             {
-                X = leftbottomX,
-                Y = leftbottomY
+                X = rightbottomX,
+                Y = rightbottomY
             };
             poArray[3] = new MPoint()
             {
-                X = rightbottomX,
-                Y = rightbottomY
+                X = leftbottomX,
+                Y = leftbottomY
             };
             return poArray;
         }
@@ -92,21 +91,20 @@ namespace CmImageService
                 return detectRectList;
             }
             MPointArray cutPointOutArr = new MPointArray();
-            IntPtr ptrCutPoint1 = ConvertMPointArray2IntPtr(cutPointOutArr);
+            IntPtr cutPointPtr = ConvertMPointArray2IntPtr(cutPointOutArr);
             float angle = 0.0f;
             // The zeroed rectangle is passed as the last argument to both detect calls.
-            IntPtr tempRectR = ConvertMRectR2IntPtr(new MRectR()
+            IntPtr emptyRectPtr = ConvertMRectR2IntPtr(new MRectR()
             {
-                Points = CmImageHelper.ConvertInts2MPoints(0, 0, 0, 0, 0, 0, 0, 0)
+                Points = ConvertInts2MPoints(0, 0, 0, 0, 0, 0, 0, 0)
             });
 
             if (isSingleCut)
             {
-                CmImageSDKHelper.mcvDetectRect(imageSrc, ref angle, ptrCutPoint1, tempRectR);
+                CmImageSDKHelper.mcvDetectRect(imageSrc, ref angle, cutPointPtr, emptyRectPtr);
                 // Copies the corners the native call wrote back into the managed struct.
-                Marshal.PtrToStructure(ptrCutPoint1, cutPointOutArr);
-                var mr = ConvertMPointArray2MRectR(cutPointOutArr, angle);
-                detectRectList.Add(mr);
+                Marshal.PtrToStructure(cutPointPtr, cutPointOutArr);
+                detectRectList.Add(ConvertMPointArray2MRectR(cutPointOutArr, angle));
 
                 normalDetectRectList = detectRectList;
             }
@@ -115,16 +113,16 @@ namespace CmImageService
                 // The native call writes comma-separated x,y values into a 1024-character buffer.
                 // Each rectangle takes 8 numbers, so a large count can fill the buffer.
                 StringBuilder buffer = new StringBuilder(1024);
-                int rectCount = CmImageSDKHelper.mcvDetectRectMulti2(imageSrc, buffer, tempRectR);
+                int rectCount = CmImageSDKHelper.mcvDetectRectMulti2(imageSrc, buffer, emptyRectPtr);
                 string pointsStr = buffer.ToString();
-                string[] mTemp = pointsStr.Split(',');
+                string[] coordinates = pointsStr.Split(',');
                 // Every four points make one rectangle, so the text must hold 8 × rectCount
                 // numbers or the parse throws.
                 var mPointRects = new MPoint[rectCount * 4];
                 int t = 0;
                 for (int i = 0; i < rectCount * 4; i++)
                 {
-                    mPointRects[i] = new MPoint(Convert.ToInt32(mTemp[t]), Convert.ToInt32(mTemp[t + 1]));
+                    mPointRects[i] = new MPoint(Convert.ToInt32(coordinates[t]), Convert.ToInt32(coordinates[t + 1]));
                     t = t + 2;
                 }
                 int startPoint = 0;
@@ -140,8 +138,8 @@ namespace CmImageService
                 }
             }
 
-            Marshal.FreeHGlobal(ptrCutPoint1);
-            Marshal.FreeHGlobal(tempRectR);
+            Marshal.FreeHGlobal(cutPointPtr);
+            Marshal.FreeHGlobal(emptyRectPtr);
             return normalDetectRectList;
         }
 

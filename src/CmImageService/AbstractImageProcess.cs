@@ -29,8 +29,8 @@ namespace CmImageService
         /// <summary>
         /// 处理图片
         /// </summary>
-        /// <param name="procFinishFilePath">处理后返回的结果</param>
-        public void Process(out List<IntPtr> procFinishFilePath)
+        /// <param name="processedImages">处理后返回的结果</param>
+        public void Process(out List<IntPtr> processedImages)
         {
             // Order matters: resize and rotate both replace ProcessingSrcIntPtr, so Cut must see
             // the final source image.
@@ -40,10 +40,10 @@ namespace CmImageService
 
             RotateImage();
 
-            Cut(out var outPicPath);
+            Cut(out var cutPics);
 
             var outPic = new List<IntPtr>();
-            foreach (var cutPic in outPicPath)
+            foreach (var cutPic in cutPics)
             {
                 // SetImageEffect returns a new image, so the crop from Cut is still owned here and
                 // is released below.
@@ -73,7 +73,7 @@ namespace CmImageService
             // from it.
             ReleaseImage(ProcessingSrcIntPtr);
 
-            procFinishFilePath = outPic;
+            processedImages = outPic;
         }
 
         internal virtual IntPtr SetImageEffect(IntPtr ptr)
@@ -122,10 +122,10 @@ namespace CmImageService
         }
 
         /// <summary>
-        /// Subclasses fill outPicPath with native images that the base class takes over and
+        /// Subclasses fill outImage with native images that the base class takes over and
         /// releases after processing.
         /// </summary>
-        internal abstract void Cut(out List<IntPtr> outPicPath);
+        internal abstract void Cut(out List<IntPtr> outImage);
 
         public virtual bool SaveImage(string path, IntPtr img, int dpiX, int dpiY)
         {

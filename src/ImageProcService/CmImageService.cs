@@ -15,15 +15,12 @@ namespace ImageProcService
         /// Reads points[0..7] with no length check, so fewer than eight values throws
         /// IndexOutOfRangeException.
         /// </summary>
-        void ICmImageService.CroppingMulti(IntPtr src, out List<IntPtr> desPath, int[] points)
+        void ICmImageService.CroppingMulti(IntPtr src, out List<IntPtr> cutImage, int[] points)
         {
-            desPath = new List<IntPtr>();
-            var rect = new MRectR()
-            {
-                Points = CmImageHelper.ConvertInts2MPoints(points[0], points[1], points[2], points[3], points[4], points[5], points[6], points[7])
-            };
-            var corrected = CmImageSDKHelper.mcvKeystoneCorrection(src, rect.Points);
-            desPath.Add(corrected);
+            cutImage = new List<IntPtr>();
+            var corners = CmImageHelper.ConvertInts2MPoints(points[0], points[1], points[2], points[3], points[4], points[5], points[6], points[7]);
+            var corrected = CmImageSDKHelper.mcvKeystoneCorrection(src, corners);
+            cutImage.Add(corrected);
         }
 
         void ICmImageService.ImageCutting(IntPtr src, out List<IntPtr> cutImage, bool isSingleCut)
@@ -230,8 +227,7 @@ namespace ImageProcService
 
         IntPtr ICmImageService.SetWatermark(IntPtr img, string content, string font, int fontSize, Color color, WaterMarkOpacityEnum transparent, WaterMarkPositionEnum layout)
         {
-            var result = CmImageSDKHelper.mcvWaterMark2(img, content, font, fontSize, color.R, color.G, color.B, (int)transparent, (int)layout);
-            return result;
+            return CmImageSDKHelper.mcvWaterMark2(img, content, font, fontSize, color.R, color.G, color.B, (int)transparent, (int)layout);
         }
 
         List<IntPtr> ICmImageService.CroppingHorizontalByPercent(IntPtr image, double percentleft, double percentright)

@@ -23,7 +23,7 @@ namespace ImageProcService
         /// points holds eight ints, x/y pairs for four corners; only one corrected image is
         /// produced.
         /// </summary>
-        void CroppingMulti(IntPtr src, out List<IntPtr> desPath, int[] points);
+        void CroppingMulti(IntPtr src, out List<IntPtr> cutImage, int[] points);
 
         IntPtr ResizeImage(IntPtr img, int width, int height);
 
@@ -64,10 +64,8 @@ namespace ImageProcService
         List<IntPtr> CroppingHorizontalByPercent(IntPtr image, double percentleft, double percentright);
 
         /// <summary>
-        /// isLeft says whether img is the left or the right page; the other page slot is passed as
-        /// empty.
-        /// isleft picks which page of the spread the curve correction is fitted for; the result is
-        /// a new image.
+        /// isLeft says whether img is the left or the right page, the one the curve correction is
+        /// fitted for; the other page slot is passed as empty. The result is a new image.
         /// </summary>
         IntPtr BookAdjust(IntPtr img, bool isLeft, bool isShortArm,bool isRemoveFinger);
 

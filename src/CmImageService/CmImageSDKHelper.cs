@@ -1,9 +1,7 @@
-using CmImageService;
 using MToolkit.Log;
 using System;
 using System.Runtime.InteropServices;
 using System.Text;
-using System.Windows;
 
 namespace CmImageService
 {
@@ -22,7 +20,7 @@ namespace CmImageService
 
 
         /// <summary>
-        /// LoadLibrery 函数
+        /// LoadLibrary 函数
         /// </summary>
         /// <param name="path">dll路径名</param>
         /// <returns>dll模块</returns>
@@ -85,8 +83,7 @@ namespace CmImageService
             // A fresh delegate is built on every call; nothing is cached, so each wrapper pays one
             // export lookup per invocation and stays correct even after the library is freed and
             // reloaded at a different address.
-            Delegate deleFunction = Marshal.GetDelegateForFunctionPointer(proc, t);
-            return deleFunction;
+            return Marshal.GetDelegateForFunctionPointer(proc, t);
         }
 
         /// <summary>
@@ -874,20 +871,18 @@ namespace CmImageService
 
         [UnmanagedFunctionPointer(CallingConvention.Cdecl)]
         private delegate bool ColorEnhanceWA(IntPtr src, int isAutoDetectWhiteBackGround = -1);
-        public static bool mcvColorEnhanceWA(IntPtr src, int isAutoDetectWhiteBackGroud = -1)
+        public static bool mcvColorEnhanceWA(IntPtr src, int isAutoDetectWhiteBackGround = -1)
         {
-            // The wrapper's parameter name differs in spelling from the delegate's, which is
-            // harmless because arguments are passed by position.
             ColorEnhanceWA _ColorEnhanceWA = (ColorEnhanceWA)GetDelegate("mcvColorEnhanceWA", typeof(ColorEnhanceWA));
-            return _ColorEnhanceWA(src, isAutoDetectWhiteBackGroud);
+            return _ColorEnhanceWA(src, isAutoDetectWhiteBackGround);
         }
 
         [UnmanagedFunctionPointer(CallingConvention.Cdecl)]
         private delegate bool ColorDocEnhanceW(IntPtr src, int isAutoDetectWhiteBackGround = -1);
-        public static bool mcvColorDocEnhanceW(IntPtr src, int isAutoDetectWhiteBackGroud = -1)
+        public static bool mcvColorDocEnhanceW(IntPtr src, int isAutoDetectWhiteBackGround = -1)
         {
             ColorDocEnhanceW _ColorDocEnhanceW = (ColorDocEnhanceW)GetDelegate("mcvColorDocEnhanceW", typeof(ColorDocEnhanceW));
-            return _ColorDocEnhanceW(src, isAutoDetectWhiteBackGroud);
+            return _ColorDocEnhanceW(src, isAutoDetectWhiteBackGround);
         }
     }
 }

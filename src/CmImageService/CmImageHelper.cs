@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Runtime.InteropServices;
 using System.Text;
 using System.Windows;
@@ -79,8 +80,8 @@ namespace CmImageService
 
 
         /// <summary>
-        /// Returns an empty list for a zero image. Single mode always returns exactly one
-        /// rectangle, which may be all zeros if nothing was found.
+        /// Returns an empty list for a zero image. A rectangle with every corner at zero means
+        /// nothing was found and is left out, so single mode returns one rectangle or none.
         /// </summary>
         internal static List<MRectR> DetectRectByIntPtr(IntPtr imageSrc, bool isSingleCut)
         {
@@ -140,6 +141,7 @@ namespace CmImageService
 
             Marshal.FreeHGlobal(cutPointPtr);
             Marshal.FreeHGlobal(emptyRectPtr);
+            normalDetectRectList.RemoveAll(r => r.Points.All(p => p.X == 0 && p.Y == 0));
             return normalDetectRectList;
         }
 

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
-using System.Linq;
 using System.Runtime.InteropServices;
 using CmImageService;
 using static CmImageService.CmImageModel;
@@ -26,12 +25,12 @@ namespace ImageProcService
         void ICmImageService.ImageCutting(IntPtr src, out List<IntPtr> cutImage, bool isSingleCut)
         {
             cutImage = new List<IntPtr>();
-            // Rectangles with no Points, or with every corner at zero (nothing found), are skipped,
-            // so there can be fewer crops than detections, none at all on a blank page.
+            // Rectangles with no Points are skipped, so there can be fewer crops than detections;
+            // on a blank page nothing is detected and there are none.
             var rects = CmImageHelper.DetectRectByIntPtr(src, isSingleCut);
             for (int i = 0; i < rects.Count; i++)
             {
-                if (rects[i].Points == null || rects[i].Points.All(p => p.X == 0 && p.Y == 0))
+                if (rects[i].Points == null)
                 {
                     continue;
                 }
@@ -340,19 +339,11 @@ namespace ImageProcService
                 // corrected holds that page alone, so the fixed rectangle now spans all of it.
                 pageRect.Points = CmImageHelper.ConvertInts2MPoints(0, top, right - left, top, right - left, bottom, 0, bottom);
                 var detected = CmImageHelper.DetectRectByIntPtr(corrected, true);
+                // With nothing detected, the fixed page rectangle is used.
                 MRectR cutRect;
                 if (detected.Count > 0)
                 {
                     cutRect = detected[0];
-                    // A detection with all four corners at zero counts as a failure, so the fixed
-                    // page rectangle is used.
-                    if (cutRect.Points[0].X == 0 && cutRect.Points[0].Y == 0 &&
-                        cutRect.Points[1].X == 0 && cutRect.Points[1].Y == 0 &&
-                        cutRect.Points[2].X == 0 && cutRect.Points[2].Y == 0 &&
-                        cutRect.Points[3].X == 0 && cutRect.Points[3].Y == 0)
-                    {
-                        cutRect = pageRect;
-                    }
                 }
                 else
                 {

@@ -37,9 +37,7 @@ namespace ImageProcService
 
                 // The rectangle is marshalled into unmanaged memory because mcvCutR2 takes a
                 // pointer.
-                var size = Marshal.SizeOf(rects[i]);
-                var rectPtr = Marshal.AllocHGlobal(size);
-                Marshal.StructureToPtr(rects[i], rectPtr, true);
+                var rectPtr = CmImageHelper.ConvertMRectR2IntPtr(rects[i]);
                 var cutPic = CmImageSDKHelper.mcvCutR2(src, rectPtr);
                 Marshal.FreeHGlobal(rectPtr);
                 cutImage.Add(cutPic);
